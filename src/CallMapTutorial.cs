@@ -1,0 +1,279 @@
+using System;
+using UnityEngine;
+using System.Collections.Generic;
+using System.Linq;
+using System.Collections;
+using MEC;
+using static MapCutScene;
+
+/// <summary>
+/// Starts map tutorials on enable or on request. A tutorial counts as shown once its type is
+/// deactivated in MapCutScene.
+/// </summary>
+public class CallMapTutorial : MonoBehaviour
+{
+	public bool showOnStart;
+
+	[SerializeField]
+	public CallMapTutorialSet[] tutorialArray;
+
+	bool active;
+
+	#region Start
+
+	void OnEnable()
+	{
+		var a = MapCutScene.main.ActiveScenario;
+		Timing.RunCoroutine(Enabling(a));
+	}
+	/// <summary>
+	/// Receives the scenario captured in OnEnable, so a scenario that changes during the wait does
+	/// not replace it.
+	/// </summary>
+	IEnumerator<float> Enabling(MapScenarioActionBase a)
+	{
+		DebugHelper.LogFormat(DebugName.MapTutorials, "CallMapTutorial/Enabling/begin - ActiveScenario ={0}", MapCutScene.main.ActiveScenario);
+		//show on start Request
+		if (MapCutScene.isPlaying && a == null && !showOnStart)
+		{
+			// if there is no current scenario and show by request, give time to open a new event before searching for a tutor
+			yield return Timing.WaitForSeconds(0.5f);
+		}
+
+		// Re-targets a scenario that is already running, so its hint follows the target objects of
+		// this instance.
+		if(MapCutScene.isPlaying && a!=null)
+		{
+			foreach (var tutorItem in tutorialArray)
+			{
+				if (a.data.tutorName == tutorItem.tutorialType)
+				{
+					MapCutScene.main.ActiveScenario.ReturnClickableZone();
+
+					var mirr = a.tutorWin.GetComponent<MapTutMirrTransform>();
+
+					if (tutorItem.targetObject != null)
+					{
+						a.targetObj	= tutorItem.targetObject.gameObject;
+
+						// Toggling the target and waiting one frame makes the UI recalculate its
+						// position before FindTargetPoint reads it.
+						a.targetObj.SetActive(false);// hack for update position UI
+						yield return 0f;
+
+						a.targetObj.SetActive(true); // hack for update position UI
+
+						DebugHelper.Log(DebugName.MapTutorials, "# target!=null : CMT >> OnEnable a.targetObj.Name = " + a.targetObj.name);
+						MapCutScene.main.FindTargetPoint(a);
+					}
+					else
+					{
+						DebugHelper.Log(DebugName.MapTutorials, "# need find target AGAIN : CMT >> OnEnable transform.go.Name = " + transform.gameObject.name);
+						yield return 0f;
+						// The search covers this object's children first and only then the whole
+						// scene. GameObject.Find returns null for a missing or inactive object, so
+						// the next access would throw.
+						var tr = transform.FindDeepChild(a.data.tutorTargetObjName);
+						if (tr == null)
+						{
+							tr = GameObject.Find(a.data.tutorTargetObjName).transform;
+						}
+
+						a.targetObj = tr.gameObject;
+						MapCutScene.main.FindTargetPoint(a);
+					}
+
+					a.data.sortingLayersDuringTutorSet = tutorItem.sortingLayersDuringTutorSet;
+					a.data.sortingLayersAfterTutorSet = tutorItem.sortingLayersAfterTutorSet;
+
+					// The mirror follows the target point when there is one, otherwise the target
+					// object.
+					mirr.sourceObj = a.targetPoint != null ? a.targetPoint.transform : a.targetObj != null ? a.targetObj.transform : null;
+
+					DebugHelper.LogFormat(DebugName.MapTutorials, "CallMapTutorial/Enabling/end - индикатор - ActiveScenario ={0}", MapCutScene.main.ActiveScenario);
+					// Clicks are blocked for the scenario's delay while the highlight settles.
+					LockAllInteractionOnTime(a.data.ClickAbilityDelay);
+					MapCutScene.main.ActiveScenario.ChangeClickableZone();
+				}
+			}
+		}
+
+		if (showOnStart)
+		{
+			OpenMapObjTutorial();
+		}
+	}
+
+	#endregion
+
+	#region Public methods
+
+	public void OpenMapObjTutorial(int index = -1)
+	{
+		StartCoroutine(OpenMapObjTutorialRoutine(index));
+	}
+
+	public void OpenMapObjTutorCustomSequence(List<int> tutorialSequenceIndexes)
+	{
+		Timing.RunCoroutine(OpenMapObjTutorDoubleRoutine(tutorialSequenceIndexes));
+	}
+
+	#endregion
+
+	#region Private methods
+
+	IEnumerator<float> OpenMapObjTutorDoubleRoutine(List<int> tutorialSequenceIndexes)
+	{
+		if (tutorialSequenceIndexes.Count == 0)
+		{
+			DebugHelper.LogError(DebugName.MapTutorials, "Params in OpenMapObjTutorCustomSequence is invalid: tutorialSequenceIndexes.Count == 0");
+			yield break;
+		}
+
+		// Waits until the running scenario ends, so the new list does not start over it.
+		while (MapCutScene.isPlaying)
+		{
+			yield return 0f;//wait for play new scenario			
+		}
+
+		// The active flag is set by Check, and PlanToRun reads it. Every Check must therefore run
+		// before any PlanToRun.
+		active = false;
+
+		var list = new List<MapTutorialType>();
+
+		// Indexes out of range throw. Duplicate indexes queue the same tutorial twice.
+		foreach (var i in tutorialSequenceIndexes)
+		{
+			Check(tutorialArray[i]);
+		}
+
+		if (active)
+		{
+			foreach (var i in tutorialSequenceIndexes)
+			{
+				PlanToRun(list, tutorialArray[i]);
+			}
+			MapCutScene.main.PlayScenario(list);
+		}
+	}
+
+	IEnumerator OpenMapObjTutorialRoutine(int index)
+	{
+		while (MapCutScene.isPlaying)
+		{
+			yield return 0;//wait for play new scenario			
+		}
+
+		active = false;
+		var i = 0;
+		var list = new List<MapTutorialType>();
+
+		if (index == -1)
+		{
+			foreach (var tutorItem in tutorialArray)
+			{
+				Check(tutorItem);
+				i++;
+			}
+
+			if (active)
+			{
+				foreach (var tutorItem in tutorialArray)
+				{
+					PlanToRun(list, tutorItem);
+				}
+				MapCutScene.main.PlayScenario(list);
+			}
+		}
+		else
+		{
+			// A single index is played even when it was already seen. PlayScenario then gets an
+			// empty list.
+			var tutorItem = tutorialArray[index];
+			Check(tutorItem);
+			PlanToRun(list, tutorItem);
+			MapCutScene.main.PlayScenario(list);
+		}
+	}
+
+	/// <summary>
+	/// Items with canSave false are never marked as seen, so they come back on every call.
+	/// </summary>
+	void Check(CallMapTutorialSet tutorial)
+	{ 
+		if (!MapCutScene.main.IsDeactivated(tutorial.tutorialType))
+		{
+			if (tutorial.canSave)
+			{
+				MapCutScene.main.DeactivateTutorial(tutorial.tutorialType);
+			}
+
+			// Find returns null when the type has no data entry, and the following lines would
+			// throw.
+			var data = MapCutScene.main.mapTutorDataList.Find(x => x.tutorName == tutorial.tutorialType);
+			data.tutorTargetObjTransform = tutorial.targetObject;
+			data.sortingLayersDuringTutorSet = tutorial.sortingLayersDuringTutorSet;
+			data.sortingLayersAfterTutorSet = tutorial.sortingLayersAfterTutorSet;
+
+			active = true;
+		}
+	}
+
+	/// <summary>
+	/// Once any item is unseen, all items are queued, including ones that were already seen.
+	/// </summary>
+	void PlanToRun(List<MapTutorialType> list, CallMapTutorialSet tutorialItem)
+	{
+		if (active)
+		{
+			list.Add(tutorialItem.tutorialType);
+		}
+	}
+
+	public bool CanShowTutorial(int index = -1)
+	{
+		if (!MapCutScene.main.TurnOn)
+		{
+			return false;
+		}
+
+		// With index -1, one seen item is enough to block the whole set.
+		if (index == -1)
+		{
+			foreach (var tutorItem in tutorialArray)
+			{
+				if (MapCutScene.main.IsDeactivated(tutorItem.tutorialType))
+				{
+					return false;
+				}
+			}
+		}
+		else
+		{
+			var tutorItem = tutorialArray[index];
+			if (MapCutScene.main.IsDeactivated(tutorItem.tutorialType))
+			{
+				return false;
+			}
+		}
+		return true;
+	}
+
+	public bool ContainsType(MapTutorialType type)
+	{
+		return tutorialArray.Any(x => x.tutorialType == type);
+	}
+
+	#endregion
+
+	[Serializable]
+	public class CallMapTutorialSet
+	{
+		public MapTutorialType tutorialType;
+		public Transform targetObject;
+		public List<SortingUILayerForObject> sortingLayersDuringTutorSet;
+		public List<SortingUILayerForObject> sortingLayersAfterTutorSet;
+		public bool canSave = true;
+	}
+}
