@@ -24,12 +24,11 @@ public class MixAwardPopupBase : MonoBehaviour, IOrientationUpdateListener {
                 foreach (Transform t in awardsContainer.transform) {
                     Destroy(t.gameObject);
                 }
-                for (var j = i; j < awards.Length && max > 0; j++) {
-                    var awardItem = awards[j];
+                for (; i < awards.Length && max > 0; i++) {
+                    var awardItem = awards[i];
                     var award = ContentAssistant.main.GetItem(awardItem.ContentName);
                     // Awards whose content is not found take no slot.
                     if (award) {
-                        ++i;
                         --max;
                         var item = Instantiate(award, awardsContainer.transform);
                         var localScale = item.transform.localScale;
