@@ -2,9 +2,6 @@ using System;
 using System.Collections;
 using UnityEngine;
 
-/// <summary>
-/// The quest character: its level is PlayLevelNumber.
-/// </summary>
 public class AltarBuilding : Building
 {
 	public LevelNumberInfo PlayLevelNumber;
@@ -25,9 +22,7 @@ public class AltarBuilding : Building
 	}
 }
 
-/// <summary>
-/// Shown over a building; after ShowTime seconds the building hears that it has gone.
-/// </summary>
+// Shown over a building; after ShowTime seconds the building hears that it has gone.
 public class DialogCloud : MonoBehaviour
 {
 	public float ShowTime = 2f;

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-/// <summary>
-/// 0 is hidden and -1 is no record, so every state here is positive.
-/// </summary>
+// 0 is hidden and -1 is no record, so every state here is positive.
 public static class BuildingState
 {
 	public const int Shown = 1;
@@ -14,9 +12,6 @@ public static class BuildingState
 	public const int NotActive = 4;
 }
 
-/// <summary>
-/// Animator triggers; each one leads to the state of the same name.
-/// </summary>
 public static class BuildingStateNames
 {
 	public const string Show = "Show";
@@ -30,9 +25,6 @@ public class BuildingAttribute
 	public string Value;
 }
 
-/// <summary>
-/// A map building. Its state lives in the profile's record under the object's name.
-/// </summary>
 public class Building : MonoBehaviour
 {
 	public bool VisibleAfterActivate;

@@ -188,11 +188,10 @@ public class CallMapTutorial : MonoBehaviour
 		}
 		else
 		{
-			// A single index is played even when it was already seen. PlayScenario then gets an
-			// empty list.
+			// A single index is played even when it was already seen.
 			var tutorItem = tutorialArray[index];
 			Check(tutorItem);
-			PlanToRun(list, tutorItem);
+			list.Add(tutorItem.tutorialType);
 			MapCutScene.main.PlayScenario(list);
 		}
 	}

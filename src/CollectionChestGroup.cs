@@ -30,9 +30,6 @@ public static class CollectionsPageController
 	}
 }
 
-/// <summary>
-/// One group on the collection chest page; its cards go under ParentForCards.
-/// </summary>
 public class CollectionChestGroup : MonoBehaviour
 {
 	public CollectionChestGroupInfo Info;

@@ -5,9 +5,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// Prefabs looked up by name.
-/// </summary>
 public class ContentAssistant : MonoBehaviour
 {
 	public static ContentAssistant main;
@@ -42,9 +39,6 @@ public class ItemSprites : MonoBehaviour
 	}
 }
 
-/// <summary>
-/// Holds up to ItemsMax award items; each shows its award's count.
-/// </summary>
 public class ItemUIContainer : MonoBehaviour
 {
 	public string Key;
@@ -64,9 +58,7 @@ public class ItemUIContainer : MonoBehaviour
 	}
 }
 
-/// <summary>
-/// The "Award_AirStation" page: the vouchers that the air station gives.
-/// </summary>
+// The "Award_AirStation" page: the vouchers that the air station gives.
 public class AirStationAwardPopup : MixAwardPopupBase
 {
 	public OpenLevelBuilding Station;
@@ -110,9 +102,6 @@ public class UserAvatarUI : MonoBehaviour
 	}
 }
 
-/// <summary>
-/// A board slot; the slots' parent is the board's slot folder.
-/// </summary>
 public class Slot : MonoBehaviour
 {
 	public static Transform folder;

@@ -4,9 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-/// <summary>
-/// The map: on Start it initializes its buttons and buildings and checks the buildings' states.
-/// </summary>
 public class LevelMap : MonoBehaviour
 {
 	public static LevelMap main;
@@ -76,9 +73,7 @@ public class LevelProfile
 	public int levelNumber;
 }
 
-/// <summary>
-/// A level of a map; a side path's path is the number of the level it branches from.
-/// </summary>
+// A level of a map; a side path's path is the number of the level it branches from.
 public class Level : UnityEngine.Object
 {
 	public static Dictionary<string, Level> all = new Dictionary<string, Level>();
@@ -150,9 +145,7 @@ public class OpenLevelHelper : MonoBehaviour
 	}
 }
 
-/// <summary>
-/// Map events run one at a time in the order added; the head stays until RemoveEvent removes it.
-/// </summary>
+// Map events run one at a time in the order added; the head stays until RemoveEvent removes it.
 public class MapEventAssistant : MonoBehaviour
 {
 	public static MapEventAssistant main;
@@ -192,9 +185,6 @@ public class MapEventAssistant : MonoBehaviour
 	}
 }
 
-/// <summary>
-/// Pages are the CPanels under this object; one is shown at a time.
-/// </summary>
 public class UIAssistant : MonoBehaviour
 {
 	public static UIAssistant main;

@@ -23,14 +23,11 @@ public class MapTutorData
 	public MapTutorialType tutorName;
 	public string tutorTargetObjName;
 	public Transform tutorTargetObjTransform;
-	public List<SortingUILayerForObject> sortingLayersDuringTutorSet;
-	public List<SortingUILayerForObject> sortingLayersAfterTutorSet;
+	public List<SortingUILayerForObject> sortingLayersDuringTutorSet = new List<SortingUILayerForObject>();
+	public List<SortingUILayerForObject> sortingLayersAfterTutorSet = new List<SortingUILayerForObject>();
 	public float ClickAbilityDelay;
 }
 
-/// <summary>
-/// One tutorial step: its window points at targetPoint, else at targetObj.
-/// </summary>
 public class MapScenarioActionBase
 {
 	public MapTutorData data;
@@ -62,9 +59,7 @@ public class MapTutMirrTransform : MonoBehaviour
 	}
 }
 
-/// <summary>
-/// Plays map tutorials one after another; a step ends when the player taps the tutorial window.
-/// </summary>
+// Plays map tutorials one after another; a step ends when the player taps the tutorial window.
 public class MapCutScene : MonoBehaviour
 {
 	public static MapCutScene main;

@@ -7,9 +7,6 @@ public enum BuildingResourceType
 	Gem
 }
 
-/// <summary>
-/// A mine upgraded for coins: Prices[UpgradeLevel] buys the next level.
-/// </summary>
 public class MineBuilding : Building
 {
 	public int[] Prices;

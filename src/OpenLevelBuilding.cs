@@ -1,9 +1,6 @@
 using System.Linq;
 using UnityEngine;
 
-/// <summary>
-/// A building bought with PriceItems. Its sign shows whether the price is held until StopChangingSign.
-/// </summary>
 public class OpenLevelBuilding : Building
 {
 	public InventoryItemInfo[] PriceItems;

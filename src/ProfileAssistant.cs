@@ -6,9 +6,6 @@ using System.Text.Json;
 using TMPro;
 using UnityEngine;
 
-/// <summary>
-/// Holds the profile read from the device; the map shows the same profile.
-/// </summary>
 public class ProfileAssistant : MonoBehaviour
 {
 	public static ProfileAssistant main;
@@ -55,9 +52,7 @@ public class UserProfile
 	}
 }
 
-/// <summary>
-/// The profile is one JSON file under Application.persistentDataPath.
-/// </summary>
+// The profile is one JSON file under Application.persistentDataPath.
 public static class UserProfileUtils
 {
 	private static JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
@@ -114,9 +109,6 @@ public class LevelNumberInfo : ICloneable
 	}
 }
 
-/// <summary>
-/// Shows the profile's count of ItemID in its text.
-/// </summary>
 public class ItemCounter : MonoBehaviour
 {
 	public string ItemID;
@@ -145,9 +137,6 @@ public enum NotificationCounterNames
 	CollectionsChest
 }
 
-/// <summary>
-/// Shows its Badge while the profile's counter is above 0.
-/// </summary>
 public class NotificationCounter : MonoBehaviour
 {
 	public NotificationCounterNames CounterName;
@@ -226,9 +215,6 @@ public class ControlAssistant : MonoBehaviour
 	}
 }
 
-/// <summary>
-/// While global interaction is off, building clicks are ignored.
-/// </summary>
 public static class ZXInteraction
 {
 	public static bool GlobalInteraction = true;
