@@ -35,7 +35,7 @@ public class Scene
 		assistants.AddComponent<ControlAssistant>();
 		assistants.AddComponent<AchievAssistant>();
 		var localization = assistants.AddComponent<LocalizationAssistant>();
-		localization.languages = new List<SystemLanguage> { SystemLanguage.English, SystemLanguage.German, SystemLanguage.Russian };
+		localization.languages = new() { SystemLanguage.English, SystemLanguage.German, SystemLanguage.Russian };
 		var content = assistants.AddComponent<ContentAssistant>();
 		s.Online = assistants.AddComponent<Online>();
 		s.Online.accountName = "Facebook Player";
@@ -74,7 +74,7 @@ public class Scene
 		}
 
 		s.Station = Building<AirStation>(map, "AirStation", 1, "Forest");
-		s.Station.PriceItems = new[] { new InventoryItemInfo { ItemID = "Wood", Count = 30 }, new InventoryItemInfo { ItemID = "Gem", Count = 5 } };
+		s.Station.PriceItems = new InventoryItemInfo[] { new() { ItemID = "Wood", Count = 30 }, new() { ItemID = "Gem", Count = 5 } };
 		s.Station.Vauchers = new[] { Award("Wood", 10), Award("Gem", 2), Award("Coins", 50) };
 		s.Station.Sign = Add<BuildingSign>("Sign", s.Station.transform);
 		var sign = s.Station.Sign.gameObject.AddComponent<SignSprite>();
@@ -83,10 +83,10 @@ public class Scene
 		Add<SpriteRenderer>("SignImage", sign.transform);
 
 		s.Altar = Building<AltarBuilding>(map, "Altar", 1, "Hills");
-		s.Altar.PlayLevelNumber = new LevelNumberInfo { Number = 3 };
+		s.Altar.PlayLevelNumber = new() { Number = 3 };
 		Go("PivotPoint", s.Altar.transform).transform.localPosition = new Vector3(0, 1, 0);
 		s.Altar.transform.localPosition = new Vector3(20, 0, 0);
-		Level.all["3"] = new Level { name = "3", FirstStageProfile = new LevelProfile { levelNumber = 3 } };
+		Level.all["3"] = new Level { name = "3", FirstStageProfile = new() { levelNumber = 3 } };
 
 		s.Quest = Building<QuestBuilding>(map, "QuestBuilding", 2, "Hills");
 		s.Quest.QuestCharacter = s.Altar;
@@ -112,7 +112,7 @@ public class Scene
 		s.Tutorials.showOnStart = true;
 		s.Tutorials.tutorialArray = new[] { Tutorial(MapTutorialType.MineTutorial, s.Mine.transform), Tutorial(MapTutorialType.BuildingTutorial, s.Station.transform) };
 		foreach (var set in s.Tutorials.tutorialArray)
-			cutScene.mapTutorDataList.Add(new MapTutorData { tutorName = set.tutorialType, tutorTargetObjName = set.targetObject.name, ClickAbilityDelay = 0.5f });
+			cutScene.mapTutorDataList.Add(new() { tutorName = set.tutorialType, tutorTargetObjName = set.targetObject.name, ClickAbilityDelay = 0.5f });
 
 		var ui = Add<UIAssistant>("UI", root);
 		var mapPage = Page("MapPage", ui, true);
@@ -190,25 +190,20 @@ public class Scene
 		g.AddComponent<Collider2D>();
 		Go("Counter", g.transform, false);
 		var b = g.AddComponent<T>();
-		b.LevelToActivate = new LevelNumberInfo { Number = level };
+		b.LevelToActivate = new() { Number = level };
 		b.Attributes = new[] { new BuildingAttribute { Key = CollectionChestController.CollectionKey, Value = collection } };
 		map.mapBuildings.Add(b);
 		return b;
 	}
 
-	static InventoryPrefabItemInfo Award(string id, int count) => new InventoryPrefabItemInfo { ContentName = id, ItemID = id, Count = count };
+	static InventoryPrefabItemInfo Award(string id, int count) => new() { ContentName = id, ItemID = id, Count = count };
 
-	static CollectionChestGroupInfo Group(string name, Color color) => new CollectionChestGroupInfo { GroupName = name, BackColor = color, BackSprite = new Sprite { name = name + "Back" } };
+	static CollectionChestGroupInfo Group(string name, Color color) => new() { GroupName = name, BackColor = color, BackSprite = new Sprite { name = name + "Back" } };
 
 	static CallMapTutorial.CallMapTutorialSet Tutorial(MapTutorialType type, Transform target)
 	{
 		var renderer = target.gameObject.AddComponent<SpriteRenderer>();
-		return new CallMapTutorial.CallMapTutorialSet
-		{
-			tutorialType = type,
-			targetObject = target,
-			sortingLayersDuringTutorSet = new List<SortingUILayerForObject> { new SortingUILayerForObject { target = renderer, sortingLayerName = "Tutorial" } },
-			sortingLayersAfterTutorSet = new List<SortingUILayerForObject> { new SortingUILayerForObject { target = renderer, sortingLayerName = "Default" } }
-		};
+		List<SortingUILayerForObject> Layer(string name) => new() { new() { target = renderer, sortingLayerName = name } };
+		return new() { tutorialType = type, targetObject = target, sortingLayersDuringTutorSet = Layer("Tutorial"), sortingLayersAfterTutorSet = Layer("Default") };
 	}
 }
