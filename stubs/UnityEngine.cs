@@ -105,9 +105,10 @@ namespace UnityEngine
 			get => on;
 			set
 			{
-				if (on != value && gameObject.activeInHierarchy)
-					Send(value ? "OnEnable" : "OnDisable");
+				var changed = on != value;
 				on = value;
+				if (changed && gameObject.activeInHierarchy)
+					Send(value ? "OnEnable" : "OnDisable");
 			}
 		}
 
