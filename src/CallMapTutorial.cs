@@ -27,8 +27,8 @@ public class CallMapTutorial : MonoBehaviour
 		Timing.RunCoroutine(Enabling(a));
 	}
 	/// <summary>
-	/// Receives the scenario captured in OnEnable, so a scenario that changes during the wait does
-	/// not replace it.
+	/// Receives the scenario captured in OnEnable; when none was active yet, it is read again after
+	/// the wait.
 	/// </summary>
 	IEnumerator<float> Enabling(MapScenarioActionBase a)
 	{
@@ -38,6 +38,7 @@ public class CallMapTutorial : MonoBehaviour
 		{
 			// if there is no current scenario and show by request, give time to open a new event before searching for a tutor
 			yield return Timing.WaitForSeconds(0.5f);
+			a = MapCutScene.main.ActiveScenario;
 		}
 
 		// Re-targets a scenario that is already running, so its hint follows the target objects of

@@ -99,5 +99,14 @@ public class TutorialTests
 		Assert.False(ZXInteraction.GlobalInteraction);
 		Host.Wait(0.6f);
 		Assert.True(ZXInteraction.GlobalInteraction);
+
+		// Enabled while playing but before the scenario is active: it re-targets it after the wait.
+		s.Tutorials.gameObject.SetActive(false);
+		a.targetObj = null;
+		MapCutScene.main.ActiveScenario = null;
+		s.Tutorials.gameObject.SetActive(true);
+		MapCutScene.main.ActiveScenario = a;
+		Host.Wait(1f);
+		Assert.Same(s.Altar.gameObject, a.targetObj);
 	}
 }
