@@ -65,7 +65,6 @@ public class CollectionChestController : MonoBehaviour
             var anyNew = false;
             foreach (var b in buildings)
             {
-                var type = b.GetBuildTypeByKey(CollectionKey);
                 var state = CollectionsPageController.GetCollectionState(b);
                 CreateCollectionItem(parentForItems, b, state);
                 if (state == CollectionItemCardState.New) { anyNew = true; }
@@ -117,7 +116,7 @@ public class CollectionChestController : MonoBehaviour
     /// </summary>
     public static void ClearNotificationCounter(NotificationCounterNames notifName)
     {
-        var ncount = (int)ProfileAssistant.main.local_profile.WorldNotificationCounters[notifName];
+        var ncount = ProfileAssistant.main.local_profile.WorldNotificationCounters[notifName];
         if (ncount == 1)
         {
             ProfileAssistant.main.local_profile.WorldNotificationCounters[notifName] = -1;
