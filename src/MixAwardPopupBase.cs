@@ -21,7 +21,7 @@ public class MixAwardPopupBase : MonoBehaviour, IOrientationUpdateListener {
             if (awardsContainer) {
                 // Destroy is deferred to frame end, so removing children while iterating them is
                 // allowed.
-                foreach (Transform t in awardsContainer.transform) {
+                foreach (Transform t in awardsContainer) {
                     Destroy(t.gameObject);
                 }
                 for (; i < awards.Length && max > 0; i++) {
@@ -30,7 +30,7 @@ public class MixAwardPopupBase : MonoBehaviour, IOrientationUpdateListener {
                     // Awards whose content is not found take no slot.
                     if (award) {
                         --max;
-                        var item = Instantiate(award, awardsContainer.transform);
+                        var item = Instantiate(award, awardsContainer);
                         var localScale = item.transform.localScale;
                         item.transform.localPosition = Vector3.zero;
                         item.transform.localScale = localScale;

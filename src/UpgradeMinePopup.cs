@@ -110,9 +110,7 @@ public class UpgradeMinePopup : MonoBehaviour
 			{
 				// The price for the next level is passed to the coin purchase page. It is the same
 				// value shown in PriceLabel.
-				int price = mBuilding.Prices[mBuilding.UpgradeLevel];
-
-				GoldEnoughCounter.Price = price;
+				GoldEnoughCounter.Price = mBuilding.Prices[mBuilding.UpgradeLevel];
 				UIAssistant.main.ShowPage("win_BuyCoins");
 			}
 		}
