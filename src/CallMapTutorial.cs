@@ -23,49 +23,48 @@ public class CallMapTutorial : MonoBehaviour
 
 	void OnEnable()
 	{
-		var a = MapCutScene.main.ActiveScenario;
-		Timing.RunCoroutine(Enabling(a));
+		Timing.RunCoroutine(Enabling(MapCutScene.main.ActiveScenario));
 	}
 	/// <summary>
 	/// Receives the scenario captured in OnEnable; when none was active yet, it is read again after
 	/// the wait.
 	/// </summary>
-	IEnumerator<float> Enabling(MapScenarioActionBase a)
+	IEnumerator<float> Enabling(MapScenarioActionBase scenario)
 	{
 		DebugHelper.LogFormat(DebugName.MapTutorials, "CallMapTutorial/Enabling/begin - ActiveScenario ={0}", MapCutScene.main.ActiveScenario);
 		//show on start Request
-		if (MapCutScene.isPlaying && a == null && !showOnStart)
+		if (MapCutScene.isPlaying && scenario == null && !showOnStart)
 		{
 			// if there is no current scenario and show by request, give time to open a new event before searching for a tutor
 			yield return Timing.WaitForSeconds(0.5f);
-			a = MapCutScene.main.ActiveScenario;
+			scenario = MapCutScene.main.ActiveScenario;
 		}
 
 		// Re-targets a scenario that is already running, so its hint follows the target objects of
 		// this instance.
-		if(MapCutScene.isPlaying && a!=null)
+		if(MapCutScene.isPlaying && scenario!=null)
 		{
 			foreach (var tutorItem in tutorialArray)
 			{
-				if (a.data.tutorName == tutorItem.tutorialType)
+				if (scenario.data.tutorName == tutorItem.tutorialType)
 				{
 					MapCutScene.main.ActiveScenario.ReturnClickableZone();
 
-					var mirr = a.tutorWin.GetComponent<MapTutMirrTransform>();
+					var mirr = scenario.tutorWin.GetComponent<MapTutMirrTransform>();
 
 					if (tutorItem.targetObject != null)
 					{
-						a.targetObj	= tutorItem.targetObject.gameObject;
+						scenario.targetObj	= tutorItem.targetObject.gameObject;
 
 						// Toggling the target and waiting one frame makes the UI recalculate its
 						// position before FindTargetPoint reads it.
-						a.targetObj.SetActive(false);// hack for update position UI
+						scenario.targetObj.SetActive(false);// hack for update position UI
 						yield return 0f;
 
-						a.targetObj.SetActive(true); // hack for update position UI
+						scenario.targetObj.SetActive(true); // hack for update position UI
 
-						DebugHelper.Log(DebugName.MapTutorials, "# target!=null : CMT >> OnEnable a.targetObj.Name = " + a.targetObj.name);
-						MapCutScene.main.FindTargetPoint(a);
+						DebugHelper.Log(DebugName.MapTutorials, "# target!=null : CMT >> OnEnable scenario.targetObj.Name = " + scenario.targetObj.name);
+						MapCutScene.main.FindTargetPoint(scenario);
 					}
 					else
 					{
@@ -74,26 +73,26 @@ public class CallMapTutorial : MonoBehaviour
 						// The search covers this object's children first and only then the whole
 						// scene. GameObject.Find returns null for a missing or inactive object, so
 						// the next access would throw.
-						var tr = transform.FindDeepChild(a.data.tutorTargetObjName);
+						var tr = transform.FindDeepChild(scenario.data.tutorTargetObjName);
 						if (tr == null)
 						{
-							tr = GameObject.Find(a.data.tutorTargetObjName).transform;
+							tr = GameObject.Find(scenario.data.tutorTargetObjName).transform;
 						}
 
-						a.targetObj = tr.gameObject;
-						MapCutScene.main.FindTargetPoint(a);
+						scenario.targetObj = tr.gameObject;
+						MapCutScene.main.FindTargetPoint(scenario);
 					}
 
-					a.data.sortingLayersDuringTutorSet = tutorItem.sortingLayersDuringTutorSet;
-					a.data.sortingLayersAfterTutorSet = tutorItem.sortingLayersAfterTutorSet;
+					scenario.data.sortingLayersDuringTutorSet = tutorItem.sortingLayersDuringTutorSet;
+					scenario.data.sortingLayersAfterTutorSet = tutorItem.sortingLayersAfterTutorSet;
 
 					// The mirror follows the target point when there is one, otherwise the target
 					// object.
-					mirr.sourceObj = a.targetPoint != null ? a.targetPoint.transform : a.targetObj != null ? a.targetObj.transform : null;
+					mirr.sourceObj = scenario.targetPoint != null ? scenario.targetPoint.transform : scenario.targetObj != null ? scenario.targetObj.transform : null;
 
 					DebugHelper.LogFormat(DebugName.MapTutorials, "CallMapTutorial/Enabling/end - индикатор - ActiveScenario ={0}", MapCutScene.main.ActiveScenario);
 					// Clicks are blocked for the scenario's delay while the highlight settles.
-					LockAllInteractionOnTime(a.data.ClickAbilityDelay);
+					LockAllInteractionOnTime(scenario.data.ClickAbilityDelay);
 					MapCutScene.main.ActiveScenario.ChangeClickableZone();
 				}
 			}
@@ -116,14 +115,14 @@ public class CallMapTutorial : MonoBehaviour
 
 	public void OpenMapObjTutorCustomSequence(List<int> tutorialSequenceIndexes)
 	{
-		Timing.RunCoroutine(OpenMapObjTutorDoubleRoutine(tutorialSequenceIndexes));
+		Timing.RunCoroutine(OpenMapObjTutorSequenceRoutine(tutorialSequenceIndexes));
 	}
 
 	#endregion
 
 	#region Private methods
 
-	IEnumerator<float> OpenMapObjTutorDoubleRoutine(List<int> tutorialSequenceIndexes)
+	IEnumerator<float> OpenMapObjTutorSequenceRoutine(List<int> tutorialSequenceIndexes)
 	{
 		if (tutorialSequenceIndexes.Count == 0)
 		{
@@ -167,7 +166,6 @@ public class CallMapTutorial : MonoBehaviour
 		}
 
 		active = false;
-		var i = 0;
 		var list = new List<MapTutorialType>();
 
 		if (index == -1)
@@ -175,7 +173,6 @@ public class CallMapTutorial : MonoBehaviour
 			foreach (var tutorItem in tutorialArray)
 			{
 				Check(tutorItem);
-				i++;
 			}
 
 			if (active)
